@@ -7,6 +7,10 @@ using CommLayerInterface;
 
 internal class FanController : ActiveCoolingScript
 {
+    private int _fanTemp;
+
+    private int _fanLevel;
+
     /// <summary>
     /// Constructor for the FanController Action.
     /// </summary>
@@ -33,21 +37,21 @@ internal class FanController : ActiveCoolingScript
 
     protected override void ApplyResistance(NetworkNode node) => ReadMemoryBank((ushort)ConfigLookup.dg(9), (byte)ConfigLookup.dg(11), (byte)ConfigLookup.dg(3), resistance_recv, node);
 
-    protected override void ReadFanSettings(NetworkNode node) {
+    protected override void ApplyStartPoint(NetworkNode node) {
         // The temperature read comes before the level read because the level handler adds a row
         // that uses the temperature stored by the earlier reply.
         ReadMemoryBank((ushort)ConfigLookup.dg(8), (byte)ConfigLookup.dg(12), (byte)ConfigLookup.dg(3), (_message) => HandleCommandMessage(_message), node);
         ReadMemoryBank((ushort)ConfigLookup.dg(8), (byte)ConfigLookup.dg(5), (byte)ConfigLookup.dg(2), (_message) => HandleCommandMessage(_message), node);
 	}
 
-    protected override void ReadFanProfile(NetworkNode node) {
+    protected override void ApplyMaxPoint(NetworkNode node) {
         ReadMemoryBank((ushort)ConfigLookup.dg(8), (byte)ConfigLookup.dg(13), (byte)ConfigLookup.dg(3), (_message) => HandleStatusMessage(_message), node);
         ReadMemoryBank((ushort)ConfigLookup.dg(8), (byte)ConfigLookup.dg(1), (byte)ConfigLookup.dg(2), (_message) => HandleStatusMessage(_message), node);
 	}
 
-    protected override void ApplyMinLevel(NetworkNode node) => ReadMemoryBank((ushort)ConfigLookup.dg(8), (byte)ConfigLookup.dg(14), (byte)ConfigLookup.dg(2), HandleMinLevelMessage, node);
+    protected override void ApplyMinLevel(NetworkNode node) => ReadMemoryBank((ushort)ConfigLookup.dg(8), (byte)ConfigLookup.dg(14), (byte)ConfigLookup.dg(2), HandleResponseMessage, node);
 
-    protected override void WriteFanSettings(int fanTemp, int fanLevel, NetworkNode node) {
+    protected override void ApplyStartPointTemp(int fanTemp, int fanLevel, NetworkNode node) {
         // Convert.ToUInt16 throws OverflowException for a negative value or one above 65535, so
         // the write fails before the bank is unlocked.
         byte[] fanTempWriteable = BitConverter.GetBytes(Convert.ToUInt16(fanTemp));
@@ -70,7 +74,7 @@ internal class FanController : ActiveCoolingScript
         LockMemoryBank((ushort)ConfigLookup.dg(8), node);
     }
 
-    protected override void WriteFanProfile(int fanTemp, int fanLevel, NetworkNode node) {
+    protected override void ApplyMaxPointTemp(int fanTemp, int fanLevel, NetworkNode node) {
         byte[] fanTempWriteable = BitConverter.GetBytes(Convert.ToUInt16(fanTemp));
         byte fanLevelWriteable = Convert.ToByte(fanLevel);
 
@@ -83,7 +87,7 @@ internal class FanController : ActiveCoolingScript
         LockMemoryBank((ushort)ConfigLookup.dg(8), node);
 	}
 
-    protected override void WriteMinLevel(int fanLevel, NetworkNode node) {
+    protected override void ApplyMinLevelFan(int fanLevel, NetworkNode node) {
         byte fanLevelWriteable = Convert.ToByte(fanLevel);
 
         UnlockMemoryBank((ushort)ConfigLookup.dg(8), node);
@@ -93,10 +97,10 @@ internal class FanController : ActiveCoolingScript
         LockMemoryBank((ushort)ConfigLookup.dg(8), node);
     }
 
-    protected override void HandleFanMessage(CommunicationMessage message) {
+    protected override void HandleCommandMessage(CommunicationMessage message) {
         if (message.Addr == ConfigLookup.dg(12)) {
             // Combines the first data byte as the high byte with the byte at index dg(2) as the
-            // low byte, the same order WriteFanSettings produces by reversing the temperature
+            // low byte, the same order ApplyStartPointTemp produces by reversing the temperature
             // bytes.
             _fanTemp = (message.Data[ConfigLookup.dg(0)] << ConfigLookup.dg(13)) + message.Data[ConfigLookup.dg(2)];
         } else if (message.Addr == ConfigLookup.dg(5)) {
@@ -116,7 +120,7 @@ internal class FanController : ActiveCoolingScript
         }
     }
 
-    protected override void HandleMinLevelMessage(CommunicationMessage message) {
+    protected override void HandleResponseMessage(CommunicationMessage message) {
         AddMinLevelRow((int)message.Data[ConfigLookup.dg(0)]);
     }
 

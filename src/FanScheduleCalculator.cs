@@ -138,7 +138,7 @@ internal static class FanScheduleCalculator
 
         if (values[0] > values[1])
         {
-            validModel.Schedule.RFanStartTemperature.Value = values[1];
+            validModel.Schedule.RFanStartTemperature.Value = model.Schedule.RFanMaxTemperature.Value;
             fixTemporaryValue = true;
         }
 

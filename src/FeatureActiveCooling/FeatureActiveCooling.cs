@@ -24,7 +24,7 @@ namespace FeatureActiveCooling
         {
             if (scriptId == "GetSettings")
             {
-                return new ActiveCoolingScript(commManager);
+                return new FanController(commManager);
             }
 
             return null;
