@@ -148,6 +148,19 @@ namespace FeatureGenerics.ViewModel
 
         public string Unit { get; set; }
 
+        /// <summary>
+        /// Valid only while the last status is Valid and the value lies within Min..Max.
+        /// </summary>
+        public override bool IsValid
+        {
+            get { return base.IsValid && InRange; }
+        }
+
+        private bool InRange
+        {
+            get { return Comparer<T>.Default.Compare(_value, Min) >= 0 && Comparer<T>.Default.Compare(_value, Max) <= 0; }
+        }
+
         public override bool Equals(Parameter other)
         {
             return other is Parameter<T> parameter && EqualityComparer<T>.Default.Equals(_value, parameter.Value);
@@ -188,7 +201,7 @@ namespace FeatureGenerics.ViewModel
 
         public override void Validate()
         {
-            bool inRange = Comparer<T>.Default.Compare(_value, Min) >= 0 && Comparer<T>.Default.Compare(_value, Max) <= 0;
+            bool inRange = InRange;
             _status = inRange ? ParameterStatus.Valid : ParameterStatus.InvalidRange;
             _message = inRange ? string.Empty : string.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange, ReadableName, Min + " - " + Max);
         }

@@ -53,11 +53,34 @@ namespace FeatureActiveCooling.Tests
 
             viewModel.Schedule.FanMaxLevel.Value = 20;
 
-            Assert.Equal(ParameterStatus.InvalidRange, viewModel.Schedule.FanMaxLevel.Status);
-            Assert.Contains("30 - 100", viewModel.Schedule.FanMaxLevel.StatusMessage);
+            // The defaults give the max no lower limit, so the max becomes the start's limit.
+            Assert.Equal(ParameterStatus.Valid, viewModel.Schedule.FanMaxLevel.Status);
             Assert.Equal(ParameterStatus.InvalidRange, viewModel.Schedule.FanStartLevel.Status);
+            Assert.Contains("0 - 20", viewModel.Schedule.FanStartLevel.StatusMessage);
             Assert.Equal(new[] { 0, 30, 20, 2500, 1000 }, Values(viewModel));
             Assert.False(viewModel.IsValid);
+        }
+
+        [Fact]
+        public void CorrectingAWrongLevel_MakesTheModelValidAgain()
+        {
+            ActiveCoolingViewModel viewModel = NewViewModel();
+            viewModel.Schedule.FanMinLevel.Value = 20;
+            viewModel.Schedule.FanStartLevel.Value = 45;
+
+            viewModel.Schedule.FanMaxLevel.Value = 35;
+            Assert.Equal(ParameterStatus.InvalidRange, viewModel.Schedule.FanMaxLevel.Status);
+            Assert.Equal(ParameterStatus.Valid, viewModel.Schedule.FanStartLevel.Status);
+
+            viewModel.Schedule.FanMaxLevel.Value = 90;
+            AssertAllLevelsValid(viewModel);
+
+            viewModel.Schedule.FanMinLevel.Value = 50;
+            Assert.False(viewModel.IsValid);
+
+            viewModel.Schedule.FanMinLevel.Value = 20;
+            AssertAllLevelsValid(viewModel);
+            Assert.Equal(new[] { 20, 45, 90, 2500, 1000 }, Values(viewModel));
         }
 
         [Fact]
@@ -124,6 +147,13 @@ namespace FeatureActiveCooling.Tests
             Assert.Contains("FanStartLevel: 30", viewModel.Schedule.ToString());
             Assert.Contains("RFanMaxTemperature: 1000", viewModel.Schedule.ToString());
             Assert.Equal(new ushort[] { 201, 202 }, new FeatureActiveCooling().GetScript("GetSettings", null).UsedMemoryBanks());
+        }
+
+        private static void AssertAllLevelsValid(ActiveCoolingViewModel viewModel)
+        {
+            ActiveCoolingSchedule schedule = viewModel.Schedule;
+            Assert.Equal(new[] { ParameterStatus.Valid, ParameterStatus.Valid, ParameterStatus.Valid }, new[] { schedule.FanMinLevel.Status, schedule.FanStartLevel.Status, schedule.FanMaxLevel.Status });
+            Assert.True(viewModel.IsValid);
         }
 
         internal static int[] Values(ActiveCoolingViewModelData model)
