@@ -125,8 +125,10 @@ internal static class FanScheduleCalculator
         // Fix values
         if (values[3] > values[4])
         {
-            // For example, start 80 and max 60 sets start to 60.
+            // For example, start 80 and max 60 sets start to 60, and the min level is then checked
+            // against 60.
             validModel.Schedule.FanStartLevel.Value = values[4];
+            values[3] = values[4];
             fixTemporaryValue = true;
         }
 

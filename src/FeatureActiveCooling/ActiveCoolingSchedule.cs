@@ -28,8 +28,8 @@ namespace FeatureActiveCooling
         }
         /// <summary>
         /// Copy constructor used by Clone. It clones each child rather than sharing it, so edits to
-        /// the copy never reach the source. It does not subscribe to child change events, so a
-        /// clone raises no ParameterChanged when its children change.
+        /// the copy never reach the source. Like the default constructor, it subscribes to its own
+        /// children's change events, so a clone forwards their changes.
         /// </summary>
         public ActiveCoolingSchedule(ActiveCoolingSchedule schedule) : base(schedule.Name, "")
         {
@@ -43,6 +43,7 @@ namespace FeatureActiveCooling
             _status = schedule.Status;
             _message = schedule.StatusMessage;
             AddParameters();
+            SubscribeToParameterChangedEvents();
         }
         public Parameter<int> FanMinLevel
         {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.ViewModel;
 using Xunit;
@@ -108,6 +109,16 @@ namespace FeatureActiveCooling.Tests
             Assert.Equal(ParameterStatus.InvalidRange, loaded.BetaValue.Status);
             Assert.True(loaded.Schedule.FanStartLevel.IsValid);
             Assert.True(loaded.Schedule.FanMaxLevel.IsValid);
+        }
+
+        [Fact]
+        public void LoadedStartAboveMaximum_IsCorrectedWithTheMinimumBelowItOnTheNextEdit()
+        {
+            _viewModel.Copy(Load(new[] { 70, 80, 60, 2500, 1000 }, 3950));
+
+            _viewModel.BetaValue.Value = 3000;
+
+            Assert.Equal(new[] { 60, 60, 60 }, ViewModelTests.Values(_viewModel).Take(3));
         }
 
         private ActiveCoolingViewModelData Load(int[] values, int beta)
