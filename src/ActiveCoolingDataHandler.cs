@@ -143,11 +143,11 @@ class ActiveCoolingDataHandler : FeatureDataHandlerBase , IFileDataHandler
 		// Each request is tagged with a feature name, and HandleFeatureDataReceived uses that name
 		// to decide which fields the result fills.
 		ActiveCoolingScript activeCoolingScript = (ActiveCoolingScript)Script;
-		base.ExecuteReadWriteFunction(() => activeCoolingScript.ClearBetaAsync(ReadNode), FeatureSet.ActiveCooling.Beta);
-		base.ExecuteReadWriteFunction(() => activeCoolingScript.ClearResistanceAsync(ReadNode),FeatureSet.ActiveCooling.Resistance);
-        base.ExecuteReadWriteFunction(() => activeCoolingScript.ClearStartPointAsync(ReadNode), FeatureSet.ActiveCooling.StartPoint);
-        base.ExecuteReadWriteFunction(() => activeCoolingScript.ClearMaxPointAsync(ReadNode), FeatureSet.ActiveCooling.MaxPoint);
-		base.ExecuteReadWriteFunction(() => activeCoolingScript.ClearMinLevelAsync(ReadNode), FeatureSet.ActiveCooling.MinLevel);
+		base.ExecuteReadWriteFunction(() => activeCoolingScript.ReadBetaAsync(ReadNode), FeatureSet.ActiveCooling.Beta);
+		base.ExecuteReadWriteFunction(() => activeCoolingScript.ReadResistanceAsync(ReadNode),FeatureSet.ActiveCooling.Resistance);
+        base.ExecuteReadWriteFunction(() => activeCoolingScript.ReadStartPointAsync(ReadNode), FeatureSet.ActiveCooling.StartPoint);
+        base.ExecuteReadWriteFunction(() => activeCoolingScript.ReadMaxPointAsync(ReadNode), FeatureSet.ActiveCooling.MaxPoint);
+		base.ExecuteReadWriteFunction(() => activeCoolingScript.ReadMinLevelAsync(ReadNode), FeatureSet.ActiveCooling.MinLevel);
 	}
 
 	/// <summary>

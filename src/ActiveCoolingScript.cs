@@ -20,7 +20,7 @@ internal abstract class ActiveCoolingScript : FeatureScript
         : base(commManager, null)
     {
         // Each value gets its own table, keyed by the same name it is stored under in FeatureData,
-        // so the Add*Row helpers and the Clear/Set methods can find it by that key alone.
+        // so the Add*Row helpers and the Read/Set methods can find it by that key alone.
         DataTable startPoints = new DataTable(FeatureSet.ActiveCooling.StartPoint);
         startPoints.Columns.Add(FeatureSet.ActiveCooling.FanTemp, typeof(int));
         startPoints.Columns.Add(FeatureSet.ActiveCooling.FanLevel, typeof(int));
@@ -47,77 +47,77 @@ internal abstract class ActiveCoolingScript : FeatureScript
         base.FeatureData.Add(FeatureSet.ActiveCooling.Beta, beta);
     }
 
-    protected abstract void ApplyBeta(NetworkNode node);
+    protected abstract void ReadBeta(NetworkNode node);
 
-    protected abstract void ApplyResistance(NetworkNode node);
+    protected abstract void ReadResistance(NetworkNode node);
 
-    protected abstract void ApplyStartPoint(NetworkNode node);
+    protected abstract void ReadStartPoint(NetworkNode node);
 
-    protected abstract void ApplyMaxPoint(NetworkNode node);
+    protected abstract void ReadMaxPoint(NetworkNode node);
 
-    protected abstract void ApplyMinLevel(NetworkNode node);
+    protected abstract void ReadMinLevel(NetworkNode node);
 
-    protected abstract void ApplyStartPointTemp(int fanTemp, int fanLevel, NetworkNode node);
+    protected abstract void WriteStartPoint(int fanTemp, int fanLevel, NetworkNode node);
 
-    protected abstract void ApplyMaxPointTemp(int fanTemp, int fanLevel, NetworkNode node);
+    protected abstract void WriteMaxPoint(int fanTemp, int fanLevel, NetworkNode node);
 
-    protected abstract void ApplyMinLevelFan(int fanLevel, NetworkNode node);
+    protected abstract void WriteMinLevel(int fanLevel, NetworkNode node);
 
-    protected abstract void HandleCommandMessage(CommunicationMessage message);
+    protected abstract void HandleStartPointMessage(CommunicationMessage message);
 
-    protected abstract void HandleStatusMessage(CommunicationMessage message);
+    protected abstract void HandleMaxPointMessage(CommunicationMessage message);
 
-    protected abstract void HandleResponseMessage(CommunicationMessage message);
+    protected abstract void HandleMinLevelMessage(CommunicationMessage message);
 
     /// <summary>
-    /// Empties the cached start point before queuing the apply action, so a stale row is never
+    /// Empties the cached start point before queuing the read action, so a stale row is never
     /// shown while the request is Pending.
     /// </summary>
-    internal void ClearStartPointAsync(NetworkNode node)
+    internal void ReadStartPointAsync(NetworkNode node)
     {
         base.FeatureData[FeatureSet.ActiveCooling.StartPoint].Clear();
         this.QueueAction(
-            () => this.ApplyStartPoint(node),
+            () => this.ReadStartPoint(node),
             FeatureSet.ActiveCooling.StartPoint,
             ReadWriteStatus.Pending,
             node);
     }
 
-    internal void ClearMaxPointAsync(NetworkNode node)
+    internal void ReadMaxPointAsync(NetworkNode node)
     {
         base.FeatureData[FeatureSet.ActiveCooling.MaxPoint].Clear();
         this.QueueAction(
-            () => this.ApplyMaxPoint(node),
+            () => this.ReadMaxPoint(node),
             FeatureSet.ActiveCooling.MaxPoint,
             ReadWriteStatus.Pending,
             node);
     }
 
-    internal void ClearMinLevelAsync(NetworkNode node)
+    internal void ReadMinLevelAsync(NetworkNode node)
     {
         base.FeatureData[FeatureSet.ActiveCooling.MinLevel].Clear();
         this.QueueAction(
-            () => this.ApplyMinLevel(node),
+            () => this.ReadMinLevel(node),
             FeatureSet.ActiveCooling.MinLevel,
             ReadWriteStatus.Pending,
             node);
     }
 
-    internal void ClearBetaAsync(NetworkNode node)
+    internal void ReadBetaAsync(NetworkNode node)
     {
         base.FeatureData[FeatureSet.ActiveCooling.Beta].Clear();
         this.QueueAction(
-            () => this.ApplyBeta(node),
+            () => this.ReadBeta(node),
             FeatureSet.ActiveCooling.Beta,
             ReadWriteStatus.Pending,
             node);
     }
 
-    internal void ClearResistanceAsync(NetworkNode node)
+    internal void ReadResistanceAsync(NetworkNode node)
     {
         base.FeatureData[FeatureSet.ActiveCooling.Resistance].Clear();
         this.QueueAction(
-            () => this.ApplyResistance(node),
+            () => this.ReadResistance(node),
             FeatureSet.ActiveCooling.Resistance,
             ReadWriteStatus.Pending,
             node);
@@ -151,9 +151,9 @@ internal abstract class ActiveCoolingScript : FeatureScript
         // Clearing happens only after both checks pass, so invalid input leaves the previous start
         // point in place.
         base.FeatureData[FeatureSet.ActiveCooling.StartPoint].Clear();
-        // Queued as Busy, unlike the Clear methods, which queue as Pending.
+        // Queued as Busy, unlike the Read methods, which queue as Pending.
         this.QueueAction(
-            () => this.ApplyStartPointTemp(fanTemp, fanLevel, node),
+            () => this.WriteStartPoint(fanTemp, fanLevel, node),
             FeatureSet.ActiveCooling.StartPoint,
             ReadWriteStatus.Busy,
             node);
@@ -183,7 +183,7 @@ internal abstract class ActiveCoolingScript : FeatureScript
 
         base.FeatureData[FeatureSet.ActiveCooling.MaxPoint].Clear();
         this.QueueAction(
-            () => this.ApplyMaxPointTemp(fanTemp, fanLevel, node),
+            () => this.WriteMaxPoint(fanTemp, fanLevel, node),
             FeatureSet.ActiveCooling.MaxPoint,
             ReadWriteStatus.Busy,
             node);
@@ -215,7 +215,7 @@ internal abstract class ActiveCoolingScript : FeatureScript
 
         base.FeatureData[FeatureSet.ActiveCooling.MinLevel].Clear();
         this.QueueAction(
-            () => this.ApplyMinLevelFan(fanLevel, node),
+            () => this.WriteMinLevel(fanLevel, node),
             FeatureSet.ActiveCooling.MinLevel,
             ReadWriteStatus.Busy,
             node);

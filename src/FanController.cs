@@ -26,32 +26,32 @@ internal class FanController : ActiveCoolingScript
     /// resistance.
     /// </summary>
     public override List<ushort> UsedMemoryBanks() {
-        List<ushort> _result = new List<ushort>();
-			_result.Add((ushort)ConfigLookup.dg(8));
-			_result.Add((ushort)ConfigLookup.dg(9));
+        List<ushort> result = new List<ushort>();
+			result.Add((ushort)ConfigLookup.dg(8));
+			result.Add((ushort)ConfigLookup.dg(9));
 
-        return _result;
+        return result;
 	}
 
-    protected override void ApplyBeta(NetworkNode node) => ReadMemoryBank((ushort)ConfigLookup.dg(9), (byte)ConfigLookup.dg(10), (byte)ConfigLookup.dg(3), beta_recv, node);
+    protected override void ReadBeta(NetworkNode node) => ReadMemoryBank((ushort)ConfigLookup.dg(9), (byte)ConfigLookup.dg(10), (byte)ConfigLookup.dg(3), HandleBetaMessage, node);
 
-    protected override void ApplyResistance(NetworkNode node) => ReadMemoryBank((ushort)ConfigLookup.dg(9), (byte)ConfigLookup.dg(11), (byte)ConfigLookup.dg(3), resistance_recv, node);
+    protected override void ReadResistance(NetworkNode node) => ReadMemoryBank((ushort)ConfigLookup.dg(9), (byte)ConfigLookup.dg(11), (byte)ConfigLookup.dg(3), HandleResistanceMessage, node);
 
-    protected override void ApplyStartPoint(NetworkNode node) {
+    protected override void ReadStartPoint(NetworkNode node) {
         // The temperature read comes before the level read because the level handler adds a row
         // that uses the temperature stored by the earlier reply.
-        ReadMemoryBank((ushort)ConfigLookup.dg(8), (byte)ConfigLookup.dg(12), (byte)ConfigLookup.dg(3), (_message) => HandleCommandMessage(_message), node);
-        ReadMemoryBank((ushort)ConfigLookup.dg(8), (byte)ConfigLookup.dg(5), (byte)ConfigLookup.dg(2), (_message) => HandleCommandMessage(_message), node);
+        ReadMemoryBank((ushort)ConfigLookup.dg(8), (byte)ConfigLookup.dg(12), (byte)ConfigLookup.dg(3), HandleStartPointMessage, node);
+        ReadMemoryBank((ushort)ConfigLookup.dg(8), (byte)ConfigLookup.dg(5), (byte)ConfigLookup.dg(2), HandleStartPointMessage, node);
 	}
 
-    protected override void ApplyMaxPoint(NetworkNode node) {
-        ReadMemoryBank((ushort)ConfigLookup.dg(8), (byte)ConfigLookup.dg(13), (byte)ConfigLookup.dg(3), (_message) => HandleStatusMessage(_message), node);
-        ReadMemoryBank((ushort)ConfigLookup.dg(8), (byte)ConfigLookup.dg(1), (byte)ConfigLookup.dg(2), (_message) => HandleStatusMessage(_message), node);
+    protected override void ReadMaxPoint(NetworkNode node) {
+        ReadMemoryBank((ushort)ConfigLookup.dg(8), (byte)ConfigLookup.dg(13), (byte)ConfigLookup.dg(3), HandleMaxPointMessage, node);
+        ReadMemoryBank((ushort)ConfigLookup.dg(8), (byte)ConfigLookup.dg(1), (byte)ConfigLookup.dg(2), HandleMaxPointMessage, node);
 	}
 
-    protected override void ApplyMinLevel(NetworkNode node) => ReadMemoryBank((ushort)ConfigLookup.dg(8), (byte)ConfigLookup.dg(14), (byte)ConfigLookup.dg(2), HandleResponseMessage, node);
+    protected override void ReadMinLevel(NetworkNode node) => ReadMemoryBank((ushort)ConfigLookup.dg(8), (byte)ConfigLookup.dg(14), (byte)ConfigLookup.dg(2), HandleMinLevelMessage, node);
 
-    protected override void ApplyStartPointTemp(int fanTemp, int fanLevel, NetworkNode node) {
+    protected override void WriteStartPoint(int fanTemp, int fanLevel, NetworkNode node) {
         // Convert.ToUInt16 throws OverflowException for a negative value or one above 65535, so
         // the write fails before the bank is unlocked.
         byte[] fanTempWriteable = BitConverter.GetBytes(Convert.ToUInt16(fanTemp));
@@ -74,7 +74,7 @@ internal class FanController : ActiveCoolingScript
         LockMemoryBank((ushort)ConfigLookup.dg(8), node);
     }
 
-    protected override void ApplyMaxPointTemp(int fanTemp, int fanLevel, NetworkNode node) {
+    protected override void WriteMaxPoint(int fanTemp, int fanLevel, NetworkNode node) {
         byte[] fanTempWriteable = BitConverter.GetBytes(Convert.ToUInt16(fanTemp));
         byte fanLevelWriteable = Convert.ToByte(fanLevel);
 
@@ -87,7 +87,7 @@ internal class FanController : ActiveCoolingScript
         LockMemoryBank((ushort)ConfigLookup.dg(8), node);
 	}
 
-    protected override void ApplyMinLevelFan(int fanLevel, NetworkNode node) {
+    protected override void WriteMinLevel(int fanLevel, NetworkNode node) {
         byte fanLevelWriteable = Convert.ToByte(fanLevel);
 
         UnlockMemoryBank((ushort)ConfigLookup.dg(8), node);
@@ -97,10 +97,10 @@ internal class FanController : ActiveCoolingScript
         LockMemoryBank((ushort)ConfigLookup.dg(8), node);
     }
 
-    protected override void HandleCommandMessage(CommunicationMessage message) {
+    protected override void HandleStartPointMessage(CommunicationMessage message) {
         if (message.Addr == ConfigLookup.dg(12)) {
             // Combines the first data byte as the high byte with the byte at index dg(2) as the
-            // low byte, the same order ApplyStartPointTemp produces by reversing the temperature
+            // low byte, the same order WriteStartPoint produces by reversing the temperature
             // bytes.
             _fanTemp = (message.Data[ConfigLookup.dg(0)] << ConfigLookup.dg(13)) + message.Data[ConfigLookup.dg(2)];
         } else if (message.Addr == ConfigLookup.dg(5)) {
@@ -111,7 +111,7 @@ internal class FanController : ActiveCoolingScript
 		}
 	}
 
-    protected override void HandleStatusMessage(CommunicationMessage message) {
+    protected override void HandleMaxPointMessage(CommunicationMessage message) {
         if (message.Addr == ConfigLookup.dg(13)) {
             _fanTemp = (message.Data[ConfigLookup.dg(0)] << ConfigLookup.dg(13)) + message.Data[ConfigLookup.dg(2)];
         } else if (message.Addr == ConfigLookup.dg(1)) {
@@ -120,16 +120,16 @@ internal class FanController : ActiveCoolingScript
         }
     }
 
-    protected override void HandleResponseMessage(CommunicationMessage message) {
-        AddMinLevelRow((int)message.Data[ConfigLookup.dg(0)]);
+    protected override void HandleMinLevelMessage(CommunicationMessage message) {
+        AddMinLevelRow(message.Data[ConfigLookup.dg(0)]);
     }
 
-    private void beta_recv(CommunicationMessage message) {
+    private void HandleBetaMessage(CommunicationMessage message) {
         int resultWord = (message.Data[ConfigLookup.dg(0)] << ConfigLookup.dg(13)) + message.Data[ConfigLookup.dg(2)]; 
         AddBetaRow(resultWord);
 	}
 
-    private void resistance_recv(CommunicationMessage message) {
+    private void HandleResistanceMessage(CommunicationMessage message) {
         int result = (message.Data[ConfigLookup.dg(0)] << ConfigLookup.dg(13)) + message.Data[ConfigLookup.dg(2)];
         AddResistanceRow(result);
 	}
