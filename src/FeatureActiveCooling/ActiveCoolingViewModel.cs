@@ -112,21 +112,20 @@ namespace FeatureActiveCooling
         {
             // Copy schedule from view model
             ActiveCoolingSchedule schedule =
-                new ActiveCoolingSchedule(
-                    (ActiveCoolingSchedule)this.Parameters[ActiveCoolingParameters.Schedule]);
+                new ActiveCoolingSchedule(Schedule);
 
             // The beta value and the resistance value are read fresh on each schedule change, so
             // the conversion always uses the current thermistor settings.
-            int rValue = ((Parameter<int>)this.Parameters[ActiveCoolingParameters.Betavalue]).Value;
-            int rInf = ((Parameter<int>)this.Parameters[ActiveCoolingParameters.Resistancevalue]).Value;
+            int beta = BetaValue.Value;
+            int resistance = ResistanceValue.Value;
 
             // Convert schedule temperatures to resistance values
             schedule.RFanStartTemperature.Value =
-                Calculation.TemperatureToResistance((double)TempSchedule.FanStart, rValue, rInf, 0);
+                Calculation.TemperatureToResistance(TempSchedule.FanStart, beta, resistance, 0);
             // Both points go through the same conversion with the same beta and resistance, so
             // they keep a consistent scale.
             schedule.RFanMaxTemperature.Value =
-                Calculation.TemperatureToResistance((double)TempSchedule.FanMax, rValue, rInf, 0);
+                Calculation.TemperatureToResistance(TempSchedule.FanMax, beta, resistance, 0);
 
             // Copy schedule ranges
             this.Parameters[ActiveCoolingParameters.Schedule].Copy(schedule);

@@ -143,7 +143,7 @@ namespace FeatureActiveCooling
 
             // The base copy must finish first, so the temperatures are derived from the newly
             // copied resistance, beta and schedule values.
-            base.Copy((ActiveCoolingViewModelData)model);
+            base.Copy(model);
 
             CalculateTempvalues();
             // Listeners are notified only after TempSchedule matches the copied data.
@@ -176,15 +176,14 @@ namespace FeatureActiveCooling
         /// </summary>
         protected void CalculateTempvalues()
         {
-            ActiveCoolingSchedule schedule = (ActiveCoolingSchedule)this.Parameters[ActiveCoolingParameters.Schedule];
-            int beta = ((Parameter<int>)Parameters[ActiveCoolingParameters.Betavalue]).Value;
-            int resValue = ((Parameter<int>)Parameters[ActiveCoolingParameters.Resistancevalue]).Value;
+            int beta = BetaValue.Value;
+            int resValue = ResistanceValue.Value;
 
             // Resistance converts to temperature through the configured beta and reference
             // resistance, so changing either one moves both derived temperatures even if the
             // schedule is unchanged.
-            int maxTemp = Calculation.ResistanceToTemperature((double)schedule.RFanMaxTemperature.Value, beta, resValue, ConfigLookup.dg(0));
-            int startTemp = Calculation.ResistanceToTemperature((double)schedule.RFanStartTemperature.Value, beta, resValue, ConfigLookup.dg(0));
+            int maxTemp = Calculation.ResistanceToTemperature(Schedule.RFanMaxTemperature.Value, beta, resValue, ConfigLookup.dg(0));
+            int startTemp = Calculation.ResistanceToTemperature(Schedule.RFanStartTemperature.Value, beta, resValue, ConfigLookup.dg(0));
 
             // The computed temperatures are clipped into the configured range, so a resistance
             // outside the curve shows a boundary temperature instead of an out-of-range value.
@@ -196,8 +195,8 @@ namespace FeatureActiveCooling
 
         protected void InitMinMaxDefaults(bool variableScheduleValues)
         {
-            int beta = ((Parameter<int>)base.Parameters[ActiveCoolingParameters.Betavalue]).Value;
-            int resistanceValue = ((Parameter<int>)Parameters[ActiveCoolingParameters.Resistancevalue]).Value;
+            int beta = BetaValue.Value;
+            int resistanceValue = ResistanceValue.Value;
 
             // The minimum temperature maps to the maximum resistance, because the thermistor
             // resistance falls as temperature rises. The resistance limits below are therefore
@@ -212,50 +211,49 @@ namespace FeatureActiveCooling
             if (variableScheduleValues)
             {
                 // These values are read before any bound changes, so every limit below uses the
-                // levels as they stood on entry. Despite their names, startTemp and maxTemp hold
-                // fan levels, not temperatures.
-                int minLevel = ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).FanMinLevel.Value;
-                int startTemp = ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).FanStartLevel.Value;
-                int maxTemp = ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).FanMaxLevel.Value;
-                ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).FanMinLevel.Min = ConfigLookup.dg(0);
+                // levels as they stood on entry.
+                int minLevel = Schedule.FanMinLevel.Value;
+                int startLevel = Schedule.FanStartLevel.Value;
+                int maxLevel = Schedule.FanMaxLevel.Value;
+                Schedule.FanMinLevel.Min = ConfigLookup.dg(0);
                 // Check if fan start level is valid
-                if (((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).FanStartLevel.IsValid)
+                if (Schedule.FanStartLevel.IsValid)
                 {
-                    ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).FanMinLevel.Max = startTemp;
+                    Schedule.FanMinLevel.Max = startLevel;
                 }
                 // Check if fan min level is valid
-                if (((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).FanMinLevel.IsValid)
+                if (Schedule.FanMinLevel.IsValid)
                 {
-                    ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).FanStartLevel.Min = minLevel;
+                    Schedule.FanStartLevel.Min = minLevel;
                 }
                 // Check if fan max level is valid
-                if (((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).FanMaxLevel.IsValid)
+                if (Schedule.FanMaxLevel.IsValid)
                 {
-                      ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).FanStartLevel.Max = maxTemp;
+                    Schedule.FanStartLevel.Max = maxLevel;
                 }
                 // Check if fan start level is valid
-                if (((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).FanStartLevel.IsValid)
+                if (Schedule.FanStartLevel.IsValid)
                 {
-                    ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).FanMaxLevel.Min = startTemp;
+                    Schedule.FanMaxLevel.Min = startLevel;
                 }
-                ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).FanMaxLevel.Max = ConfigLookup.dg(7);
+                Schedule.FanMaxLevel.Max = ConfigLookup.dg(7);
             }
             else
             {
-                ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).FanMinLevel.Max = ConfigLookup.dg(7);
-                ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).FanStartLevel.Max = ConfigLookup.dg(7);
-                ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).FanMaxLevel.Max = ConfigLookup.dg(7);
+                Schedule.FanMinLevel.Max = ConfigLookup.dg(7);
+                Schedule.FanStartLevel.Max = ConfigLookup.dg(7);
+                Schedule.FanMaxLevel.Max = ConfigLookup.dg(7);
             }
 
-            ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).RFanStartTemperature.Min = resistanceMaxTemp;
-            ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).RFanMaxTemperature.Min = resistanceMaxTemp;
-            ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).RFanMaxTemperature.Max = resistanceMinTemp;
-            ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).RFanStartTemperature.Max = resistanceMinTemp;
+            Schedule.RFanStartTemperature.Min = resistanceMaxTemp;
+            Schedule.RFanMaxTemperature.Min = resistanceMaxTemp;
+            Schedule.RFanMaxTemperature.Max = resistanceMinTemp;
+            Schedule.RFanStartTemperature.Max = resistanceMinTemp;
 
-            ((Parameter<int>)Parameters[ActiveCoolingParameters.Betavalue]).Min = ConfigLookup.dg(16);
-            ((Parameter<int>)Parameters[ActiveCoolingParameters.Resistancevalue]).Min = ConfigLookup.dg(17);
-            ((Parameter<int>)Parameters[ActiveCoolingParameters.Resistancevalue]).Max = ConfigLookup.dg(18);
-            ((Parameter<int>)Parameters[ActiveCoolingParameters.Betavalue]).Max = ConfigLookup.dg(17);
+            BetaValue.Min = ConfigLookup.dg(16);
+            ResistanceValue.Min = ConfigLookup.dg(17);
+            ResistanceValue.Max = ConfigLookup.dg(18);
+            BetaValue.Max = ConfigLookup.dg(17);
         }
 
         #endregion
@@ -272,13 +270,13 @@ namespace FeatureActiveCooling
         /// </summary>
         private void Init()
         {
-            ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).FanMinLevel.Value = ConfigLookup.dg(0);
-            ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).FanStartLevel.Value = ConfigLookup.dg(19);
-            ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).FanMaxLevel.Value = ConfigLookup.dg(7);
-            ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).RFanMaxTemperature.Value = ConfigLookup.dg(21);
-            ((ActiveCoolingSchedule)Parameters[ActiveCoolingParameters.Schedule]).RFanStartTemperature.Value = ConfigLookup.dg(20);
-            ((Parameter<int>)Parameters[ActiveCoolingParameters.Betavalue]).Value = ConfigLookup.dg(22);
-            ((Parameter<int>)Parameters[ActiveCoolingParameters.Resistancevalue]).Value = ConfigLookup.dg(23);
+            Schedule.FanMinLevel.Value = ConfigLookup.dg(0);
+            Schedule.FanStartLevel.Value = ConfigLookup.dg(19);
+            Schedule.FanMaxLevel.Value = ConfigLookup.dg(7);
+            Schedule.RFanMaxTemperature.Value = ConfigLookup.dg(21);
+            Schedule.RFanStartTemperature.Value = ConfigLookup.dg(20);
+            BetaValue.Value = ConfigLookup.dg(22);
+            ResistanceValue.Value = ConfigLookup.dg(23);
         }
 
         #endregion
