@@ -32,13 +32,10 @@ internal static class FanScheduleCalculator
 
         int beta = model.BetaValue.Value;
 
-        int min = 0;
-        int max = 0;
-
         int resistance = model.ResistanceValue.Value;
-        min = Utility.Calculation.ResistanceToTemperature(model.Schedule.RFanStartTemperature.Value, beta, resistance, 0);
+        int startTemperature = Utility.Calculation.ResistanceToTemperature(model.Schedule.RFanStartTemperature.Value, beta, resistance, 0);
 
-        max = Utility.Calculation.ResistanceToTemperature(model.Schedule.RFanMaxTemperature.Value, beta, resistance, 0);
+        int maxTemperature = Utility.Calculation.ResistanceToTemperature(model.Schedule.RFanMaxTemperature.Value, beta, resistance, 0);
 
         int minLevel = model.Schedule.FanMinLevel.Value;
         int startLevel = model.Schedule.FanStartLevel.Value;
@@ -46,7 +43,7 @@ internal static class FanScheduleCalculator
 
         // The temperature check does not return, so the level checks still run and both kinds of
         // message can be set together.
-        if (min > max)
+        if (startTemperature > maxTemperature)
         {
             model.Schedule.RFanStartTemperature.Status = ParameterStatus.InvalidRange;
             model.Schedule.RFanStartTemperature.StatusMessage = Strings.LocalizedTextFour;
