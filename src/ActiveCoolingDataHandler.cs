@@ -73,19 +73,19 @@ class ActiveCoolingDataHandler : FeatureDataHandlerBase , IFileDataHandler
 		}
 		else
 		{
-			// Each table is built in two steps: the overload without arguments defines the int
-			// columns, and the overload with the table appends the single row of current values.
-			DataTable plotTable = GetValuesTable();
-			GetValuesTable(plotTable);
-			FeatureItemData valuesItem = new FeatureItemData() { ItemName = FeatureSet.ActiveCooling.Values, FeatureData = plotTable };
+			// Each table is built in two steps: the Get method defines the int columns, and the
+			// Fill method appends the single row of current values.
+			DataTable valuesTable = GetValuesTable();
+			FillValuesTable(valuesTable);
+			FeatureItemData valuesItem = new FeatureItemData() { ItemName = FeatureSet.ActiveCooling.Values, FeatureData = valuesTable };
 			featureData.ItemData.Add(FeatureSet.ActiveCooling.Values, valuesItem);
-			DataTable betaTable = GetBeta();
-			GetBeta(betaTable);
+			DataTable betaTable = GetBetaTable();
+			FillBetaTable(betaTable);
 			FeatureItemData beta = new FeatureItemData() { ItemName = FeatureSet.ActiveCooling.Beta, FeatureData = betaTable };
 			featureData.ItemData.Add(FeatureSet.ActiveCooling.Beta, beta);
-			DataTable resistance = GetResistance();
-			GetResistance(resistance);
-			FeatureItemData resistanceData = new FeatureItemData() { ItemName = FeatureSet.ActiveCooling.Resistance, FeatureData = resistance };
+			DataTable resistanceTable = GetResistanceTable();
+			FillResistanceTable(resistanceTable);
+			FeatureItemData resistanceData = new FeatureItemData() { ItemName = FeatureSet.ActiveCooling.Resistance, FeatureData = resistanceTable };
 			featureData.ItemData.Add(FeatureSet.ActiveCooling.Resistance, resistanceData);
 			
 		}
@@ -119,11 +119,11 @@ class ActiveCoolingDataHandler : FeatureDataHandlerBase , IFileDataHandler
             viewModelData.Schedule.RFanStartTemperature.Value = (int)valuesTable.Rows[0][FAN_START_TEMPERATURE];
             viewModelData.Schedule.RFanMaxTemperature.Value = (int)valuesTable.Rows[0][FAN_MAX_TEMPERATURE];
 
-			DataTable beData = beta.FeatureData;
-            viewModelData.BetaValue.Value = (int)beData.Rows[0][FeatureSet.ActiveCooling.Beta];
+			DataTable betaTable = beta.FeatureData;
+            viewModelData.BetaValue.Value = (int)betaTable.Rows[0][FeatureSet.ActiveCooling.Beta];
 
-			DataTable resData = resistanceData.FeatureData;
-			viewModelData.ResistanceValue.Value = (int)resData.Rows[0][FeatureSet.ActiveCooling.Resistance];
+			DataTable resistanceTable = resistanceData.FeatureData;
+			viewModelData.ResistanceValue.Value = (int)resistanceTable.Rows[0][FeatureSet.ActiveCooling.Resistance];
 
 			// Validation runs on the loaded copy before it is returned, so out-of-range file
 			// values show up as validation errors rather than being rejected here.
@@ -206,7 +206,7 @@ class ActiveCoolingDataHandler : FeatureDataHandlerBase , IFileDataHandler
     #endregion
     #region Private Methods
     /// <summary>
-    /// Column order must match the argument order of Rows.Add in GetValuesTable(DataTable), because
+    /// Column order must match the argument order of Rows.Add in FillValuesTable, because
     /// that call fills columns by position.
     /// </summary>
     private DataTable GetValuesTable()
@@ -220,41 +220,38 @@ class ActiveCoolingDataHandler : FeatureDataHandlerBase , IFileDataHandler
         return valuesTable;
 	}
 
-	private DataTable GetBeta()
+	private DataTable GetBetaTable()
 	{
 		DataTable betaTable = new DataTable();
 		betaTable.Columns.Add(FeatureSet.ActiveCooling.Beta, typeof(int));
 		return betaTable;
 	}
-	private DataTable GetResistance()
+	private DataTable GetResistanceTable()
 	{
 		DataTable resistanceTable = new DataTable();
 		resistanceTable.Columns.Add(FeatureSet.ActiveCooling.Resistance, typeof(int));
 		return resistanceTable;
 	}
 
-	private void GetValuesTable(DataTable table)
+	private void FillValuesTable(DataTable table)
 	{
         int startLevel, minLevel, maxLevel, rStartTemp, rMaxTemp;
-        ActiveCoolingViewModel dataModel = Model as ActiveCoolingViewModel;
-		minLevel = dataModel.Schedule.FanMinLevel.Value;
-		startLevel = dataModel.Schedule.FanStartLevel.Value;
-        maxLevel = dataModel.Schedule.FanMaxLevel.Value;
-		rStartTemp = dataModel.Schedule.RFanStartTemperature.Value;
-		rMaxTemp = dataModel.Schedule.RFanMaxTemperature.Value;
+		minLevel = Model.Schedule.FanMinLevel.Value;
+		startLevel = Model.Schedule.FanStartLevel.Value;
+        maxLevel = Model.Schedule.FanMaxLevel.Value;
+		rStartTemp = Model.Schedule.RFanStartTemperature.Value;
+		rMaxTemp = Model.Schedule.RFanMaxTemperature.Value;
         // Positional order: min level, start level, max level, start temperature, max temperature,
         // matching the column definitions.
         table.Rows.Add(minLevel,startLevel,maxLevel,rStartTemp,rMaxTemp);
 	}
-	private void GetBeta(DataTable beta)
+	private void FillBetaTable(DataTable beta)
 	{
-		ActiveCoolingViewModel dataModel = Model as ActiveCoolingViewModel;
-		beta.Rows.Add(dataModel.BetaValue.Value);
+		beta.Rows.Add(Model.BetaValue.Value);
 	}
-	private void GetResistance(DataTable resistance)
+	private void FillResistanceTable(DataTable resistance)
 	{
-		ActiveCoolingViewModel dataModel = Model as ActiveCoolingViewModel;
-		resistance.Rows.Add(dataModel.ResistanceValue.Value);
+		resistance.Rows.Add(Model.ResistanceValue.Value);
 	}
     #endregion
 }
