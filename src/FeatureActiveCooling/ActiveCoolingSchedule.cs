@@ -21,7 +21,7 @@ namespace FeatureActiveCooling
         /// by these keys, so both instances must register the same set.
         /// </summary>
         private readonly Dictionary<string, Parameter> _parameters = new Dictionary<string, Parameter>();
-        public ActiveCoolingSchedule() : base("Schedule", "")
+        public ActiveCoolingSchedule() : base(ActiveCoolingParameters.Schedule, "")
         {
             AddParameters();
             SubscribeToParameterChangedEvents();
